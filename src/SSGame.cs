@@ -90,6 +90,29 @@ namespace ShapeSlasher
         public static float DeathScale = 0.5f;
         public static float DeathSpan = 0.2f;
 
+        /// <summary>
+        /// The values of iState.
+        /// </summary>
+        public static class STATES
+        {
+            public const int STATE_TITLESCREEN = 0;
+            public const int STATE_PLAYING = 1;
+            public const int STATE_GAMEPASSLEVEL = 2;
+            public const int STATE_GAMEFAILLEVEL = 3;
+            public const int STATE_GAMEOVER = 4;
+            public const int STATE_INSTRUCTIONS = 5;
+        }
+
+        /// <summary>
+        /// The level types of bBonus; 0 is an ordinary level.
+        /// </summary>
+        public static class BONUSTYPES
+        {
+            public const int ROTATION_LEVEL = 1;
+            public const int SLOW_BALL_LEVEL = 2;
+            public const int TRIANGLE_LEVEL = 3;
+        }
+
         /* Private */
         private List<SlashControl> slashControls = new List<SlashControl>();
 

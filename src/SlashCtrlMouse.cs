@@ -3,11 +3,9 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 
 using Microsoft.VisualBasic;
 using System.Runtime.CompilerServices;
-using Audio;
 using Microsoft.Xna.Framework.Content;
 
 namespace ShapeSlasher
