@@ -153,9 +153,8 @@ namespace ShapeSlasher
                 float fFrac = (float)i / (float)NumBGModels;
 
                 m = new BGModel();
-                // Random.Next(n) excludes n, so with Count - 1 the last loaded model
-                // (Pixcut_3_side) is never chosen; only the first three are used.
-                m.model = bgTunnelModels[ rand.Next( bgTunnelModels.Count - 1 ) ];
+                // Random.Next(n) excludes n, so any of the loaded models can be chosen.
+                m.model = bgTunnelModels[ rand.Next( bgTunnelModels.Count ) ];
                 float fScale = 1.5f;
                 m.RotationVelocity.Z = MathHelper.Lerp( -fScale, fScale, (float)rand.NextDouble() );
                 float fMinBounce = 0.50f;

@@ -188,6 +188,7 @@ namespace ShapeSlasher
             slash = new SlashVisual();
             SlashCtrlMouse mouseSlasher = new SlashCtrlMouse();
             slashControls.Add(mouseSlasher);
+            slashControls.Add(new SlashCtrlDrift());
         }
 
         protected override void LoadGraphicsContent(bool loadAllContent)

@@ -21,9 +21,8 @@ namespace ShapeSlasher
 
             if (bSpecial == 1)
             {
-                // Both viewport sizes are integers, so the division truncates before the float
-                // conversion. A 1280x720 screen gives an aspect ratio of 1, not 1.78.
-                float myAspectRatio = SSGame.graphics.GraphicsDevice.Viewport.Width / SSGame.graphics.GraphicsDevice.Viewport.Height;
+                // The viewport sizes are divided as floats, so 800x600 gives an aspect ratio of 1.33.
+                float myAspectRatio = (float)SSGame.graphics.GraphicsDevice.Viewport.Width / SSGame.graphics.GraphicsDevice.Viewport.Height;
                 float fMaxWidth = myAspectRatio * 2;
                 float fMaxHeight = 2f;
                 float fXOffset = fMaxWidth / fMaxHeight;
