@@ -19,7 +19,7 @@ namespace Microsoft.Xna.Framework.Content
         /// <summary>The full path of a file in the exe's folder; a missing file throws.</summary>
         internal static string TitleFile(string name)
         {
-            string folder = Path.GetDirectoryName(typeof(ContentManager).Assembly.Location);
+            string folder = AppDomain.CurrentDomain.BaseDirectory;
             string file = Path.Combine(folder, name.Replace('\\', Path.DirectorySeparatorChar));
             if (!File.Exists(file)) throw new FileNotFoundException("Content file not found: " + file, file);
             return file;
