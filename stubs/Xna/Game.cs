@@ -68,7 +68,6 @@ namespace Microsoft.Xna.Framework
             window = new Form();
             window.Text = GetType().Name;
             window.ClientSize = new System.Drawing.Size(device.Viewport.Width, device.Viewport.Height);
-            window.KeyPreview = true;
             if (graphics.IsFullScreen)
             {
                 window.FormBorderStyle = FormBorderStyle.None;

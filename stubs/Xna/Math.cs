@@ -70,7 +70,6 @@ namespace Microsoft.Xna.Framework
 
         public Vector3 Translation
         {
-            get { return new Vector3(M.Translation.X, M.Translation.Y, M.Translation.Z); }
             set { M.Translation = value.N; }
         }
 
