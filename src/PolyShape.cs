@@ -41,7 +41,7 @@ namespace ShapeSlasher
         /// </summary>
         public void InitGeometry(int iSeed, int iSides, float fSize, float fRegularity)
         {
-            Random kRand = new Random(iShapeSeed);
+            Random kRand = new Random(iSeed);
             float[] afSides = new float[iSides];
             float fTotalLength = 0;
 
@@ -279,8 +279,8 @@ namespace ShapeSlasher
             float fSecondaryLength = afLongestLen[0];
             Vector2 kDir = points[(axIndices[0] + 1) % points.Count]-points[axIndices[0]];
             Vector2 kLeftUnit = Vector2.Zero;
-            kLeftUnit.X = -kDir.X;
-            kLeftUnit.Y = kDir.Y;
+            kLeftUnit.X = -kDir.Y;
+            kLeftUnit.Y = kDir.X;
             kLeftUnit.Normalize();
             Vector2 otherA = points[axIndices[1]] - points[axIndices[0]];
             Vector2 otherB = points[(axIndices[1]+1)%points.Count] - points[axIndices[0]];

@@ -109,7 +109,7 @@ namespace ShapeSlasher
 
                     PolyShape poly = new PolyShape();
                     PolyShape.iShapeSeed++;
-                    poly.InitGeometry(iSeed, iEdgeThis, fSizeThis, fConst);
+                    poly.InitGeometry(PolyShape.iShapeSeed, iEdgeThis, fSizeThis, fConst);
                     poly.Position = vPos;
                     poly.Velocity = vDir;
                     poly.Rotation = fRotIniThis;

@@ -17,6 +17,21 @@ public class RuleTests
         Assert.Equal(1f, TestGame.Regular(3).GetAwesomeness(), 3);
         Assert.Equal(0f, TestGame.Regular(4).GetAwesomeness(), 3);
         Assert.Equal(0f, TestGame.Regular(6).GetAwesomeness());
+        // Where size counts, the triangle's area 0.3248 is measured across its longest edge.
+        SSGame.SizeImportance = 1;
+        try { Assert.Equal(0.3248f / SSGame.AwesomestArea, TestGame.Regular(3).GetAwesomeness(), 1); }
+        finally { SSGame.SizeImportance = 0; }
+    }
+
+    [Fact]
+    public void EachSeedGivesItsOwnIrregularShape()
+    {
+        new TestGame();
+        PolyShape first = new PolyShape();
+        first.InitGeometry(1, 5, 1, 0.5f);
+        PolyShape second = new PolyShape();
+        second.InitGeometry(2, 5, 1, 0.5f);
+        Assert.NotEqual(first.points, second.points);
     }
 
     [Fact]
