@@ -340,7 +340,9 @@ namespace ShapeSlasher
             {
                 m_akIndexList[i] = (short)i;
             }
-            // Two bytes per index, matching SixteenBits.
+            // Two bytes per index, matching SixteenBits. The buffers of the last refresh are
+            // released first.
+            if (m_kIB != null) m_kIB.Dispose();
             m_kIB = new IndexBuffer(SSGame.graphics.GraphicsDevice, 2 * m_akIndexList.Length, ResourceUsage.None,
                 ResourceManagementMode.Automatic, IndexElementSize.SixteenBits);
             m_kIB.SetData(m_akIndexList);
@@ -363,6 +365,7 @@ namespace ShapeSlasher
                 m_akDisplayPoints[i] = new VertexPositionColor(new Vector3(this.points[i], 0.0f), kColor);
             }
 
+            if (m_kVB != null) m_kVB.Dispose();
             m_kVB = new VertexBuffer(SSGame.graphics.GraphicsDevice,
                 VertexPositionColor.SizeInBytes * m_akDisplayPoints.Length,
                 ResourceUsage.None, ResourceManagementMode.Automatic);

@@ -180,7 +180,6 @@ namespace ShapeSlasher
         private void InitShapeMaster()
         {
             m_kMaster.Initialize();
-            base.Initialize();
         }
 
         private void InitSlash()

@@ -150,6 +150,8 @@ namespace Microsoft.Xna.Framework.Graphics
         public VertexBuffer(GraphicsDevice device, int sizeInBytes, ResourceUsage usage, ResourceManagementMode mode) { }
 
         public void SetData<T>(T[] data) where T : struct { Data = data; }
+
+        public void Dispose() { Data = null; }
     }
 
     public class IndexBuffer
@@ -159,6 +161,8 @@ namespace Microsoft.Xna.Framework.Graphics
         public IndexBuffer(GraphicsDevice device, int sizeInBytes, ResourceUsage usage, ResourceManagementMode mode, IndexElementSize elementSize) { }
 
         public void SetData<T>(T[] data) where T : struct { Data = data; }
+
+        public void Dispose() { Data = null; }
     }
 
     public class EffectPass
