@@ -229,7 +229,7 @@ namespace ShapeSlasher
 
             // Only the playing state ends itself here. It ends on timeout, on going past the
             // level's maximum score, or when no shapes remain.
-            if (SSGame.iState == 1)
+            if (SSGame.iState == STATES.STATE_PLAYING)
             {
                 if (LevelTime > fTimeLimits[iLevel] || LevelAwesomeness > fMaxAwesomeness[iLevel] || m_kMaster.m_akShapes.Count == 0)
                 {
@@ -267,13 +267,13 @@ namespace ShapeSlasher
         {
             SSGame.LevelStartTime = SSGame.CurrentTime;
             SSGame.LevelTime = 0;
-            if (iState == 0)
+            if (iState == STATES.STATE_TITLESCREEN)
             {
-                iState = 5;
+                iState = STATES.STATE_INSTRUCTIONS;
                 return;
 
             }
-            else if (iState == 1)
+            else if (iState == STATES.STATE_PLAYING)
             {
                 // Passing needs a strictly greater score. A requirement of 0.0 still needs some
                 // positive score, and exactly matching the requirement fails.
@@ -282,49 +282,49 @@ namespace ShapeSlasher
                     // Only passed levels add to the total, so a failed attempt's score is
                     // discarded.
                     TotalAwesomeness += LevelAwesomeness;
-                    iState = 2;
+                    iState = STATES.STATE_GAMEPASSLEVEL;
 
                     return;
                 }
                 else
                 {
-                    iState = 3;
+                    iState = STATES.STATE_GAMEFAILLEVEL;
                     return;
                 }
             }
-            else if (iState == 2)
+            else if (iState == STATES.STATE_GAMEPASSLEVEL)
             {
                 // Passing the last level (index LevelCount - 1) goes to the finished state instead
                 // of indexing past the arrays.
                 if (iLevel >= LevelCount - 1)
                 {
-                    iState = 4;
+                    iState = STATES.STATE_GAMEOVER;
                     return;
                 }
                 iLevel += 1;
                 m_kMaster.Createlevel(iSeeds[iLevel], fDifficulties[iLevel], fTimeLimits[iLevel], bBonus[iLevel]);
                 LevelAwesomeness = 0;
-                iState = 1;
+                iState = STATES.STATE_PLAYING;
                 return;
             }
-            else if (iState == 3)
+            else if (iState == STATES.STATE_GAMEFAILLEVEL)
             {
                 // A failed level is rebuilt with the same seed and settings, so the retry replays
                 // the same setup.
                 m_kMaster.Createlevel(iSeeds[iLevel], fDifficulties[iLevel], fTimeLimits[iLevel], bBonus[iLevel]);
                 LevelAwesomeness = 0;
-                iState = 1;
+                iState = STATES.STATE_PLAYING;
                 return;
             }
-            else if (iState == 4)
+            else if (iState == STATES.STATE_GAMEOVER)
             {
-                // Zero seed, difficulty and time with bonus 1 build the level shown while idle.
-                m_kMaster.Createlevel(0, 0, 0, 1);
+                // Zero seed, difficulty and time with ROTATION_LEVEL build the level shown while idle.
+                m_kMaster.Createlevel(0, 0, 0, BONUSTYPES.ROTATION_LEVEL);
                 LevelAwesomeness = 0;
-                iState = 0;
+                iState = STATES.STATE_TITLESCREEN;
                 return;
             }
-            else if (iState == 5)
+            else if (iState == STATES.STATE_INSTRUCTIONS)
             {
                 // A new game begins at iStartingLevel with both scores cleared.
                 iLevel = iStartingLevel;
@@ -332,7 +332,7 @@ namespace ShapeSlasher
                 TotalAwesomeness = 0;
                 m_kMaster.Createlevel(iSeeds[iLevel], fDifficulties[iLevel], fTimeLimits[iLevel], bBonus[iLevel]);
                 LevelAwesomeness = 0;
-                iState = 1;
+                iState = STATES.STATE_PLAYING;
                 return;
             }
         }

@@ -24,7 +24,7 @@ namespace ShapeSlasher
             mousepos.Y = Mouse.GetState().Y;
             mousepos = PixelToUnit(mousepos);
 
-            if (SSGame.iState == 1)
+            if (SSGame.iState == SSGame.STATES.STATE_PLAYING)
             {
                 // get starting position
                 if (!bSlashing)
