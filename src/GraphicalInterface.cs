@@ -192,7 +192,7 @@ namespace ShapeSlasher
 
         public void Update( GameTime time )
         {
-            int bonusType = SSGame.bBonus[SSGame.iLevel];
+            int bonusType = SSGame.iBonus[SSGame.iLevel];
 
             // These keys must match those filled in LoadGraphicsContent, or the dictionary lookups
             // throw. Any bonus type not listed falls back to the tunnel, and Update and
@@ -220,7 +220,7 @@ namespace ShapeSlasher
   
         public void DrawBackground()
         {
-            int bonusType = SSGame.bBonus[SSGame.iLevel];
+            int bonusType = SSGame.iBonus[SSGame.iLevel];
 
             switch (bonusType)
             {

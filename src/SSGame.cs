@@ -58,7 +58,7 @@ namespace ShapeSlasher
         public static float[] fMaxAwesomeness = { 2.5f, 10.0f, 8.0f, 10.0f, 10.0f, 10.0f, 10.0f, 10.0f, 10.0f, 50.0f, 10.0f };
         public static float[] fDifficulties = { 0.0f, 0.35f, 0.25f, 1.0f, 0.4f, 0.5f, 0.55f, 1.0f, 0.75f, 1.5f, 1.0f };
         public static float[] fTimeLimits = { 60.0f, 20.0f, 30.0f, 30.0f, 20.0f, 15.0f, 20.0f, 30.0f, 20.0f, 20.0f, 20.0f };
-        public static int[] bBonus = { 0, 1, 0, 1, 0, 1, 0, 2, 0, 3, 0 };
+        public static int[] iBonus = { 0, 1, 0, 1, 0, 1, 0, 2, 0, 3, 0 };
         public static float[] fSlashPower = { 0.01f, 0.1f, 0.05f, 0.01f, 0.07f, 0.4f, 0.1f, 0.005f, 0.1f, 0.0f, 0.15f };
         public static int LevelCount = 11;
 
@@ -104,7 +104,7 @@ namespace ShapeSlasher
         }
 
         /// <summary>
-        /// The level types of bBonus; 0 is an ordinary level.
+        /// The level types of iBonus; 0 is an ordinary level.
         /// </summary>
         public static class BONUSTYPES
         {
@@ -302,7 +302,7 @@ namespace ShapeSlasher
                     return;
                 }
                 iLevel += 1;
-                m_kMaster.Createlevel(iSeeds[iLevel], fDifficulties[iLevel], fTimeLimits[iLevel], bBonus[iLevel]);
+                m_kMaster.Createlevel(iSeeds[iLevel], fDifficulties[iLevel], fTimeLimits[iLevel], iBonus[iLevel]);
                 LevelAwesomeness = 0;
                 iState = STATES.STATE_PLAYING;
                 return;
@@ -311,7 +311,7 @@ namespace ShapeSlasher
             {
                 // A failed level is rebuilt with the same seed and settings, so the retry replays
                 // the same setup.
-                m_kMaster.Createlevel(iSeeds[iLevel], fDifficulties[iLevel], fTimeLimits[iLevel], bBonus[iLevel]);
+                m_kMaster.Createlevel(iSeeds[iLevel], fDifficulties[iLevel], fTimeLimits[iLevel], iBonus[iLevel]);
                 LevelAwesomeness = 0;
                 iState = STATES.STATE_PLAYING;
                 return;
@@ -330,7 +330,7 @@ namespace ShapeSlasher
                 iLevel = iStartingLevel;
                 LevelAwesomeness = 0;
                 TotalAwesomeness = 0;
-                m_kMaster.Createlevel(iSeeds[iLevel], fDifficulties[iLevel], fTimeLimits[iLevel], bBonus[iLevel]);
+                m_kMaster.Createlevel(iSeeds[iLevel], fDifficulties[iLevel], fTimeLimits[iLevel], iBonus[iLevel]);
                 LevelAwesomeness = 0;
                 iState = STATES.STATE_PLAYING;
                 return;

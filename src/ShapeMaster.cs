@@ -15,11 +15,11 @@ namespace ShapeSlasher
             PolyShape.InitStatics();
         }
 
-        public void Createlevel(int iSeed, float fDifficulty, float fTimeLimit, int bSpecial)
+        public void Createlevel(int iSeed, float fDifficulty, float fTimeLimit, int iSpecial)
         {
             m_akShapes.Clear();
 
-            if (bSpecial == SSGame.BONUSTYPES.ROTATION_LEVEL)
+            if (iSpecial == SSGame.BONUSTYPES.ROTATION_LEVEL)
             {
                 // The viewport sizes are divided as floats, so 800x600 gives an aspect ratio of 1.33.
                 float myAspectRatio = (float)SSGame.graphics.GraphicsDevice.Viewport.Width / SSGame.graphics.GraphicsDevice.Viewport.Height;
@@ -41,7 +41,7 @@ namespace ShapeSlasher
                     }
                 }
             }
-            else if (bSpecial == 0 || bSpecial == SSGame.BONUSTYPES.TRIANGLE_LEVEL)
+            else if (iSpecial == 0 || iSpecial == SSGame.BONUSTYPES.TRIANGLE_LEVEL)
             {
                 Random thisrand = new Random(iSeed);
                 // iShapeSeed rises once per shape after construction, so each shape gets a
@@ -59,7 +59,7 @@ namespace ShapeSlasher
                 float fConst = 1.0f - fVar;
                 // Level type 3 replaces the density-based count with a fixed 300 fast, identical
                 // triangles moving right.
-                if (bSpecial == SSGame.BONUSTYPES.TRIANGLE_LEVEL)
+                if (iSpecial == SSGame.BONUSTYPES.TRIANGLE_LEVEL)
                 {
                     // The random draws below stay in the same order for every level type, so a
                     // seed yields the same positions whatever the overrides.
@@ -75,7 +75,7 @@ namespace ShapeSlasher
                     // The cast truncates, so MaxEdgeCount itself is never chosen; edges fall in
                     // MinEdgeCount..MaxEdgeCount-1.
                     int iEdgeThis = (int)(thisrand.NextDouble() * (SSGame.MaxEdgeCount - SSGame.MinEdgeCount)) + SSGame.MinEdgeCount;
-                    if (bSpecial == SSGame.BONUSTYPES.TRIANGLE_LEVEL)
+                    if (iSpecial == SSGame.BONUSTYPES.TRIANGLE_LEVEL)
                     {
                         iEdgeThis = 3;
                         fSizeThis = 0.5f;
@@ -96,7 +96,7 @@ namespace ShapeSlasher
                     vDir.Normalize();
 
                     vDir *= fVelocityThis;
-                    if (bSpecial == SSGame.BONUSTYPES.TRIANGLE_LEVEL)
+                    if (iSpecial == SSGame.BONUSTYPES.TRIANGLE_LEVEL)
                     {
                         vDir = Vector2.UnitX * fVelocityThis;
                     }
@@ -118,7 +118,7 @@ namespace ShapeSlasher
                 }
             }
             // specific level type: single shape
-            else if (bSpecial == SSGame.BONUSTYPES.SLOW_BALL_LEVEL)
+            else if (iSpecial == SSGame.BONUSTYPES.SLOW_BALL_LEVEL)
             {
                 PolyShape poly = new PolyShape();
                 // The single-shape level uses 360 edges to approximate a circle, with fDifficulty
