@@ -94,8 +94,8 @@ namespace ShapeSlasher
 
         public void LoadGraphicsContent()
         {
-            Viewport moo = SSGame.graphics.GraphicsDevice.Viewport;
-            float AspectRatio = (float)moo.Width / SSGame.graphics.GraphicsDevice.Viewport.Height;
+            Viewport viewport = SSGame.graphics.GraphicsDevice.Viewport;
+            float AspectRatio = (float)viewport.Width / viewport.Height;
             
             GameplayGUI = SSGame.content.Load<Texture2D>( "Textures\\SlasherGUI" );
             ScoreGUI = SSGame.content.Load<Texture2D>( "Textures\\SlasherScoreScreen" );
@@ -521,10 +521,10 @@ namespace ShapeSlasher
 
         protected Vector2 GetTitleLocation(string Message, float fTime)
         {
-            Viewport moo = SSGame.graphics.GraphicsDevice.Viewport;
+            Viewport viewport = SSGame.graphics.GraphicsDevice.Viewport;
             
-            float iResW = moo.Width;
-            float iResH = SSGame.graphics.GraphicsDevice.Viewport.Height;
+            float fResW = viewport.Width;
+            float fResH = viewport.Height;
 
             // Width is always measured with LargeFont, even for strings later drawn with
             // ScoreFont, so the on and off screen positions fit the large font's width.
@@ -538,8 +538,8 @@ namespace ShapeSlasher
             // WarmupTime it is +1, just off the right edge. Example, 800 wide screen and 200 wide
             // text with WarmupTime 2: t = 0.5 gives factor -0.125, so X = 500 * -0.125 + 400 =
             // 337.5.
-            Pos.X = (iResW + StringWidth) / 2.0f * ( (float)Math.Pow( 2.0f * ( fTime / SSGame.WarmupTime - 0.5f ), 3 ) ) + iResW / 2.0f;
-            Pos.Y = iResH/2.0f;
+            Pos.X = (fResW + StringWidth) / 2.0f * ( (float)Math.Pow( 2.0f * ( fTime / SSGame.WarmupTime - 0.5f ), 3 ) ) + fResW / 2.0f;
+            Pos.Y = fResH/2.0f;
 
             return Pos;
         }

@@ -386,9 +386,9 @@ namespace ShapeSlasher
                 // Over DeathSpan the scale grows from 1 to DeathScale and the brightness fades
                 // from 1 to 0. Halfway through, the scale is 1+0.5·(DeathScale-1).
                 fScale = 1.0f + (SSGame.CurrentTime-fDeathTime)/SSGame.DeathSpan * (SSGame.DeathScale-1);
-                Vector3 acolorerrrerr = Vector3.One;
-                acolorerrrerr *= 1-(SSGame.CurrentTime-fDeathTime)/SSGame.DeathSpan;
-                ms_kEffect.EmissiveColor = acolorerrrerr;
+                Vector3 kFadeColor = Vector3.One;
+                kFadeColor *= 1-(SSGame.CurrentTime-fDeathTime)/SSGame.DeathSpan;
+                ms_kEffect.EmissiveColor = kFadeColor;
             }
             Matrix worldMatrix = MakeWorldMatrix(Position, Rotation, fScale);
             if ((fJustSnipped > 0.0f) || (bIsDying))
