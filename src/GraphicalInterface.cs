@@ -37,7 +37,6 @@ namespace ShapeSlasher
             public void Update( GameTime time )
             {
                 float TimeSinceStart = (float)time.TotalGameTime.TotalSeconds;
-                float ElapsedTime = (float)time.ElapsedGameTime.TotalSeconds;
                 
                 // Position is recomputed from scratch every frame: the sine terms overwrite it
                 // here and the cosine terms are added below. Setting Position from outside has no
@@ -55,7 +54,7 @@ namespace ShapeSlasher
                 Position += Velocity * TimeSinceStart;
 
                 // Rotation is rebuilt from total elapsed game time each frame rather than stepped,
-                // so angle = v*t + a*t^2 with no drift; ElapsedTime above is not used.
+                // so angle = v*t + a*t^2 with no drift.
                 Rotation = RotationVelocity * TimeSinceStart + RotationAccel * TimeSinceStart * TimeSinceStart;
 
                 // Rotation.Y feeds a second X rotation and Rotation.Z feeds a Y rotation, so the
@@ -150,7 +149,7 @@ namespace ShapeSlasher
             Random rand = new Random( 2 );
             for( int i = 0; i < NumBGModels; ++i )
             {
-                float fFrac = (float)i / (float)NumBGModels;
+                float fFrac = (float)i / NumBGModels;
 
                 m = new BGModel();
                 // Random.Next(n) excludes n, so any of the loaded models can be chosen.

@@ -338,7 +338,7 @@ namespace ShapeSlasher
             m_akIndexList = new short[iNumPoints];
             for (short i = 0; i < iNumPoints; i++)
             {
-                m_akIndexList[i] = (short)i;
+                m_akIndexList[i] = i;
             }
             // Two bytes per index, matching SixteenBits. The buffers of the last refresh are
             // released first.
@@ -374,7 +374,6 @@ namespace ShapeSlasher
 
         public void Draw()
         {
-            // Final_Draw.
             SSGame.graphics.GraphicsDevice.VertexDeclaration = ms_kVertexDeclaration;
             SSGame.graphics.GraphicsDevice.Vertices[0].SetSource(m_kVB, 0,
                 VertexPositionColor.SizeInBytes);

@@ -165,8 +165,8 @@ namespace ShapeSlasher
             SSGame.waveBank = new WaveBank(SSGame.audioEngine, "Wave Bank.xwb");
             SSGame.soundBank = new SoundBank(SSGame.audioEngine, "Sound Bank.xsb");
 
-            // The category is fetched but not used afterwards.
-            AudioCategory category = SSGame.audioEngine.GetCategory("Default");
+            // The category is fetched but not used.
+            SSGame.audioEngine.GetCategory("Default");
 
             // The ticking loop starts once at start-up and is not tied to any state.
             soundBank.PlayCue("TickingLoop");
@@ -185,8 +185,7 @@ namespace ShapeSlasher
         private void InitSlash()
         {
             slash = new SlashVisual();
-            SlashCtrlMouse mouseSlasher = new SlashCtrlMouse();
-            slashControls.Add(mouseSlasher);
+            slashControls.Add(new SlashCtrlMouse());
             slashControls.Add(new SlashCtrlDrift());
         }
 
@@ -235,7 +234,7 @@ namespace ShapeSlasher
                 {
                     // The score is clamped so overshooting the cap adds nothing. For example, 12.0
                     // on a level capped at 10.0 counts as 10.0.
-                    LevelAwesomeness = (float)Math.Min(LevelAwesomeness, fMaxAwesomeness[iLevel]);
+                    LevelAwesomeness = Math.Min(LevelAwesomeness, fMaxAwesomeness[iLevel]);
 
                     ChangeState();
                     

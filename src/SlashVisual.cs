@@ -45,7 +45,6 @@ namespace ShapeSlasher
 
         public void Update(GameTime kTime)
         {
-            double increment = kTime.ElapsedGameTime.TotalSeconds;
         }
 
         public void Draw()
