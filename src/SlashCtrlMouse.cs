@@ -4,8 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
-using Microsoft.VisualBasic;
-using System.Runtime.CompilerServices;
 using Microsoft.Xna.Framework.Content;
 
 namespace ShapeSlasher
