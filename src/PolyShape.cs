@@ -275,7 +275,7 @@ namespace ShapeSlasher
             if (fRegularity < 0) fRegularity = 0;
 
             // Now find the area.
-            float fSecondaryLength = afLongestLen[0];
+            float fBaseLength = afLongestLen[0];
             Vector2 kDir = points[(axIndices[0] + 1) % points.Count]-points[axIndices[0]];
             Vector2 kLeftUnit = Vector2.Zero;
             kLeftUnit.X = -kDir.Y;
@@ -285,10 +285,10 @@ namespace ShapeSlasher
             Vector2 otherB = points[(axIndices[1]+1)%points.Count] - points[axIndices[0]];
             float fOtherALen = Math.Abs(Vector2.Dot(kLeftUnit, otherA));
             float fOtherBLen = Math.Abs(Vector2.Dot(kLeftUnit, otherB));
-            float fThirdLength = Math.Max(fOtherALen, fOtherBLen);
+            float fHeight = Math.Max(fOtherALen, fOtherBLen);
             // The area estimate is half the longest edge times the larger distance, measured along
             // kLeftUnit, of the second-longest edge's endpoints.
-            float fArea = fSecondaryLength * fThirdLength*0.5f;
+            float fArea = fBaseLength * fHeight*0.5f;
 
             float fAwesomeness = 
                 ((float)Math.Pow(fArea/SSGame.AwesomestArea,SSGame.SizeImportance))
